@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Tuning
+{
+    public class AerographyManager : MonoBehaviour
+    {
+        // Use this for initialization
+        private void Start()
+        {
+        }
+
+        // Update is called once per frame
+        private void Update()
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Tuning
+{
+    public class PaintingManager : MonoBehaviour
+    {
+    }
+}

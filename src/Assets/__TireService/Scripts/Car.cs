@@ -1,0 +1,6 @@
+namespace TireService
+{
+    public class Car : CarBase
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using PSV_Prototype;
+using UnityEngine;
+
+public class SceneLoaderHandler : MonoBehaviour {
+
+	public Scenes scene;
+
+	void OnMouseDown(){
+		SceneLoader.Instance.SwitchToScene(scene);
+	}
+}
