@@ -1,0 +1,140 @@
+// Stand-in for the Unity engine (UnityEngine): Time, Input, Screen, Debug, Handheld and PlayerPrefs.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        // The fixed frame of the host (also the step inside FixedUpdate).
+        public static float deltaTime { get { return Engine.FrameTime; } }
+        public static float time { get { return (float)Engine.time; } }
+    }
+
+    // The pointer and the left button, as the host (Engine.PointerDown/Move/Up) sets them.
+    public static class Input
+    {
+        static Vector3 position;
+        static bool held, pressQueued, releaseQueued, down, up;
+
+        public static Vector3 mousePosition { get { return position; } }
+        public static bool GetMouseButton(int button) { return button == 0 && (held || down); }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
+
+        internal static void Press(Vector3 screen)
+        {
+            position = screen;
+            held = true;
+            pressQueued = true;
+        }
+
+        internal static void Move(Vector3 screen) { position = screen; }
+
+        internal static void Release()
+        {
+            if (held) releaseQueued = true;
+            held = false;
+        }
+
+        internal static void Reset()
+        {
+            position = Vector3.zero;
+            held = pressQueued = releaseQueued = down = up = false;
+        }
+
+        internal static void BeginFrame()
+        {
+            down = pressQueued;
+            up = releaseQueued;
+            pressQueued = releaseQueued = false;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get { return 1280; } }
+        public static int height { get { return 720; } }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
+        public static void LogWarning(object message) { Log(message); }
+        public static void LogError(object message) { Log(message); }
+    }
+
+    public static class Handheld
+    {
+        public static void Vibrate() { }
+    }
+
+    // Kept in memory; with Engine.PlayerPrefsPath set, loaded from that file and written back on every change.
+    public static class PlayerPrefs
+    {
+        internal static string path;
+        static Dictionary<string, object> values = new Dictionary<string, object>();
+
+        internal static void Load()
+        {
+            values = new Dictionary<string, object>();
+            if (path == null || !File.Exists(path)) return;
+            var saved = JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(path));
+            foreach (var pair in saved)
+            {
+                string v = pair.Value[1];
+                values[pair.Key] = pair.Value[0] == "int" ? int.Parse(v, CultureInfo.InvariantCulture)
+                    : pair.Value[0] == "float" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+            }
+        }
+
+        internal static void Clear() { values.Clear(); }
+
+        static void Set(string key, object value)
+        {
+            values[key] = value;
+            Save();
+        }
+
+        static T Get<T>(string key, T defaultValue)
+        {
+            object v;
+            return values.TryGetValue(key, out v) && v is T t ? t : defaultValue;
+        }
+
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
+        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
+        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
+        public static bool HasKey(string key) { return values.ContainsKey(key); }
+
+        public static void DeleteKey(string key)
+        {
+            values.Remove(key);
+            Save();
+        }
+
+        public static void DeleteAll()
+        {
+            values.Clear();
+            Save();
+        }
+
+        public static void Save()
+        {
+            if (path == null) return;
+            var saved = new Dictionary<string, string[]>();
+            foreach (var pair in values)
+            {
+                string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
+                saved[pair.Key] = new[] { type, Convert.ToString(pair.Value, CultureInfo.InvariantCulture) };
+            }
+            File.WriteAllText(path, JsonSerializer.Serialize(saved));
+        }
+    }
+}
