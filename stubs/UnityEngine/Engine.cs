@@ -15,6 +15,7 @@
 //                                      targetTexture as RenderTexture.active), OnBecameInvisible, deferred
 //                                      Destroy, pending SceneManager.LoadScene.
 //   Engine.Run(seconds)                Steps for that long.
+//   Engine.Find(name)                  the scene object with that name, active or not (an active one first).
 //   Engine.PointerDown(world) / PointerMove(world) / PointerUp()   the pointer (world point -> screen pixels
 //                                      through Camera.main) and the left button, seen by the next Step.
 //   Engine.Tick, Engine.Resetting      events: once a frame after coroutines; on Reset.
@@ -103,6 +104,22 @@ namespace UnityEngine
             go.prefab = true;
             Refresh(go);
             return go;
+        }
+
+        // Host: the scene object with that name, active or not (an active one first; prefabs left out).
+        public static GameObject Find(string name)
+        {
+            GameObject found = null;
+            foreach (GameObject go in objects)
+            {
+                if (go.name != name || go.destroyed) continue;
+                Transform t = go.transform;
+                while (t != null && !t.go.prefab) t = t.parentT;
+                if (t != null) continue;
+                if (go.InHierarchy) return go;
+                if (found == null) found = go;
+            }
+            return found;
         }
 
         public static void Run(float seconds)

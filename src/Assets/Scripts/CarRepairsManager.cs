@@ -321,7 +321,7 @@ namespace Workshop
                 if (firstStart)
                 {
                     firstStart = false;
-                    GameManager.PlayAudio(Scenes.Workshop, () => 
+                    GameManagerBase<GameManager>.PlayAudio(Scenes.Workshop, () => 
                     {
                         Debug.Log("Audio Workshop");
                     });

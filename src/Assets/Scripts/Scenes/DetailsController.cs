@@ -13,6 +13,7 @@ public class DetailsController : SpriteTouchHandler
     Sequence seq;
 
     Vector3 startPosition;
+    float jf;
     Vector3 offset;
 
     SpriteRenderer ren;

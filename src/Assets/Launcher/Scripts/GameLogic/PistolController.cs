@@ -17,6 +17,7 @@ namespace Refill
         private Sequence seq;
         SpriteRenderer ren;
         public Collider2D col;
+        Vector3 startPosition;
 
         public bool Working
         {

@@ -89,6 +89,11 @@ namespace CarWash
             });
         }
 
+        public void HideDirtyMaskSprite()
+        {
+            dirt.dust.GetComponent<Renderer>().material.SetFloat("_Alpha", 0f);
+        }
+
         public void StartWipe()
         {
             foamSprite.color = new Color(startFoamColor.r, startFoamColor.g, startFoamColor.b, 0);

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using CarWash;
 using UnityEngine;
 
 public class FloorCloth : SpriteTouchHandler

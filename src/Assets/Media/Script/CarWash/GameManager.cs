@@ -7,7 +7,7 @@ namespace CarWash
     public class GameManager : GameManagerBase<GameManager>
     {
         [SerializeField]
-        private Car[] cars;
+        private CarCarWash[] cars;
         [SerializeField]
         private GameObject[] spotLights;
 
@@ -37,7 +37,7 @@ namespace CarWash
         [SerializeField]
         private float speedTube;
 
-        private Car currentCar;
+        private CarCarWash currentCar;
         private Tween tween;
 
         protected override void OnEnable()
@@ -62,7 +62,7 @@ namespace CarWash
 
         private void Start()
         {
-            firstEnter = true;
+            fq = true;
             NewCar();
         }
 
@@ -78,9 +78,9 @@ namespace CarWash
 
                 if (audioPlay)
                 {
-                    if (firstEnter)
+                    if (fq)
                     {
-                        firstEnter = false;
+                        fq = false;
                         PlayAudio(OBTAVEL_Prototype.Scenes.CarWash, () => { });
                     }
                     else

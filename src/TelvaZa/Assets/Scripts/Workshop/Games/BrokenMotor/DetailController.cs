@@ -17,6 +17,7 @@ public class DetailController : SpriteTouchHandler
     private bool broken;
     private bool playPazleGame;
     private bool focus;
+    private Vector3 startPosition;
 
     public System.Action<DetailController> FingerUp;
     public System.Action<DetailController> FingerDown;
@@ -98,7 +99,7 @@ public class DetailController : SpriteTouchHandler
 
     public override void TurnBack()
     {
-        tweener = transform.DOMove(new Vector3(startPosition.x, startPosition.y, positionZ), Vector2.Distance(transform.position, startPosition) / moveSpeed)
+        tweener = transform.DOMove(new Vector3(startPosition.x, startPosition.y, positionZ), Vector2.Distance(transform.position, startPosition) / speed)
             .OnComplete(() =>
             {
                 transform.position = startPosition;

@@ -1,4 +1,4 @@
-using PSV_Prototype;
+using OBTAVEL_Prototype;
 using UnityEngine;
 
 public class SceneLoaderHandler : MonoBehaviour {

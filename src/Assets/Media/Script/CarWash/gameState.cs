@@ -1,0 +1,9 @@
+namespace CarWash
+{
+    public enum gameState
+    {
+        mud,
+        foam,
+        carMoveAway
+    }
+}

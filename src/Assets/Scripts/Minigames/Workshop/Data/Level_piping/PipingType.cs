@@ -1,0 +1,8 @@
+public enum PipingType
+{
+    angle,
+    triangle,
+    pipe,
+    start_end,
+    cross
+}

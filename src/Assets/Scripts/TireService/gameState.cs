@@ -1,0 +1,9 @@
+namespace TireService
+{
+    public enum gameState
+    {
+        movementPump,
+        pumpWheel,
+        carMoveAway
+    }
+}

@@ -1,0 +1,13 @@
+namespace Painting
+{
+    public enum gameStage
+    {
+        choosePaint,
+        liftUp,
+        painting,
+        putDown,
+        carMoveAway
+    }
+}
+
+namespace Caligraphy { }
