@@ -88,7 +88,8 @@ public static class Host
 
     public static void Click(string name)
     {
-        Engine.Find(name).GetComponent<Button>().onClick.Invoke();
+        Button button = Engine.Find(name).GetComponent<Button>();
+        if (button.isActiveAndEnabled && button.interactable) button.onClick.Invoke();
         Engine.Step();
     }
 

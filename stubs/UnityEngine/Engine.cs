@@ -73,12 +73,12 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             Action setup;
+            pendingScene = null;
             if (!scenes.TryGetValue(name, out setup))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
                 return;
             }
-            pendingScene = null;
             DestroyTrees(objects.FindAll(g => g.transform.parentT == null && !g.keep));
             activeScene = name;
             suspended++;

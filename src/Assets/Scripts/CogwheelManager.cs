@@ -119,6 +119,7 @@ namespace Workshop
 
             foreach (var item in cogwheelsControllers)
             {
+                item.SetAxis -= SetCogwheel;
                 item.SetAxis += SetCogwheel;
             }
         }

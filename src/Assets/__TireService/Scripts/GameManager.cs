@@ -49,12 +49,14 @@ namespace TireService
         {
             carTireService = car as Car;
             pump.PumpOnPosition += PumpOnPosition;
+            pump.Manometer.LimitEvent += WheelPumped;
             car.CarLeft += NewCar;
             car.Order += Order;
         }
         private void OnDisable()
         {
             pump.PumpOnPosition -= PumpOnPosition;
+            pump.Manometer.LimitEvent -= WheelPumped;
             car.CarLeft -= NewCar;
             car.Order -= Order;
         }
@@ -73,8 +75,10 @@ namespace TireService
             countQuest = 2;
         }
 
-        private void WheelPumped()
+        private void WheelPumped(int percent)
         {
+            if (percent < 100)
+                return;
             manometer.DOMove(invisiblePointManometer.position, 1);
             counter.Calculation(reward);
             car.MoveAway();

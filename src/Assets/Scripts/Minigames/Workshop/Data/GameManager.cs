@@ -22,7 +22,6 @@ namespace Workshop
         void OnEnable()
         {
             carRepairsManager.GameOverEvent += GameOverCarRepair;
-            carRepairsManager.GameOverEvent += GameOverBrokenMotor;
             carRepairsManager.FixMotorButtonPressedEvent += BrokenMotor;
             cogwheelManager.GameOverEvent += GameOverCogwheel;
             pipingManager.GameOverEvent += GameOverPiping;
@@ -34,7 +33,6 @@ namespace Workshop
         void OnDisable()
         {
             carRepairsManager.GameOverEvent -= GameOverCarRepair;
-            carRepairsManager.GameOverEvent -= GameOverBrokenMotor;
             carRepairsManager.FixMotorButtonPressedEvent -= BrokenMotor;
             cogwheelManager.GameOverEvent -= GameOverCogwheel;
             pipingManager.GameOverEvent -= GameOverPiping;

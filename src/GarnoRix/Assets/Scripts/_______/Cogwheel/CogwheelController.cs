@@ -134,7 +134,7 @@ public class CogwheelController : MonoBehaviour
     //Coroutine for turn back to startpoint
     IEnumerator turnBack()
     {
-        while (transform.position != startPosition && transform.localScale != startScale)
+        while (transform.position != startPosition || transform.localScale != startScale)
         {
             transform.position = Vector3.MoveTowards(transform.position, startPosition, speed * Time.deltaTime);
             transform.localScale = Vector3.Lerp(transform.localScale, startScale, 2 * Time.deltaTime);

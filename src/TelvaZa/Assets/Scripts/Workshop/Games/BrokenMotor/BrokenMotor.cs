@@ -243,6 +243,7 @@ namespace Workshop
 
         private void gameOverWaterOil()
         {
+            waterOilManager.WaterOilGameOverEvent -= gameOverWaterOil;
             congratulation();
             CloseHood();
             DOVirtual.DelayedCall(2f, () => { if (GameOverEvent != null) GameOverEvent(); });
