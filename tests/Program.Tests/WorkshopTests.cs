@@ -38,7 +38,11 @@ public abstract class WorkshopTest : GameTest
 
     protected static bool Active(string name)
     {
-        return Engine.Find(name).activeInHierarchy;
+        for (Transform t = Engine.Find(name).transform; t != null; t = t.parent)
+        {
+            if (!t.gameObject.activeSelf) return false;
+        }
+        return true;
     }
 
     protected static TorqueScript Gear(string axis)
@@ -124,6 +128,7 @@ public class WorkshopJobTests : WorkshopTest
 
         Host.Tap("Tile3");
         for (int i = 0; i < 3; i++) Host.Tap("Tile2");
+        Engine.Run(0.1f);
         Assert.True(Get<ParticleSystem>("Spark").isPlaying);
         Engine.Run(3.1f);
         Assert.False(Get<ParticleSystem>("Spark").isPlaying);
@@ -280,6 +285,15 @@ public class WorkshopPartTests : WorkshopTest
     public void APartThatIsNotBrokenIsAMistakeAndItsReleaseIsIgnored()
     {
         ToEngineBay(TaskSequence.Workshop_filter1);
-        ReplacePart("filter1".Replace("filter1", "filter1") == "" ? "" : "none");
+        Engine.Run(2);
+        Drag("filter1Part", "Trashcan");
+        Engine.Run(2.2f);
+        Drag("motorButton", "filter1");
+        Assert.Matches(@"\[audio\] mistake_[123]", output.ToString());
+        Assert.Equal(Vector3.one, Engine.Find("motorButton").transform.localScale);
+        Assert.False(Active("NewDetail"));
+        Assert.Equal("broken filter1", Get<SpriteRenderer>("filter1Part").sprite.name);
+        Engine.Run(1.2f);
+        Assert.Equal(-7, Host.Where("NewOil").y, 3);
     }
 }
