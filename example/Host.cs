@@ -43,7 +43,8 @@ public static class Host
 
     static Vector3 At(string[] w)
     {
-        if (w.Length == 3) return new Vector3(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture), 0);
+        float x, y;
+        if (w.Length == 3 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(w[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) return new Vector3(x, y, 0);
         return Where(string.Join(" ", w, 1, w.Length - 1));
     }
 

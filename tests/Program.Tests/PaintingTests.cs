@@ -41,8 +41,8 @@ public abstract class PaintingTest : GameTest
         Engine.Run(0.2f);
         for (int i = 0; i < rows.Length; i++)
         {
-            Host.Move(new Vector3(i % 2 == 0 ? x0 : x1, rows[i]) - nozzle);
-            Host.Move(new Vector3(i % 2 == 0 ? x1 : x0, rows[i]) - nozzle);
+            Host.Move(new Vector3(i % 2 == 0 ? x0 : x1, rows[i], 0) - nozzle);
+            Host.Move(new Vector3(i % 2 == 0 ? x1 : x0, rows[i], 0) - nozzle);
         }
         Host.Up();
     }
@@ -51,7 +51,7 @@ public abstract class PaintingTest : GameTest
     protected static void SprayCar(params float[] textureRows)
     {
         Bounds b = Engine.Find("PaintingColor").GetComponent<SpriteRenderer>().bounds;
-        Spray(b.min.x + 0.05f, b.max.x - 0.05f, textureRows.Select(r => b.min.y + r / 110 * b.size.y).ToArray());
+        Spray(b.min.x + 0.05f, b.min.x + b.size.x - 0.05f, textureRows.Select(r => b.min.y + r / 110 * b.size.y).ToArray());
         Engine.Run(1.5f);
     }
 
@@ -71,8 +71,8 @@ public abstract class PaintingTest : GameTest
     protected static void Grind(string part, float from, float to)
     {
         Vector3 at = Host.Where(part + " line");
-        Host.Down(at + new Vector3(from - 0.45f, 0));
-        Host.Move(at + new Vector3(to - 0.45f, 0));
+        Host.Down(at + new Vector3(from - 0.45f, 0, 0));
+        Host.Move(at + new Vector3(to - 0.45f, 0, 0));
         Host.Up();
         Engine.Run(1);
     }
@@ -134,7 +134,7 @@ public class PaintingJobs : PaintingTest
         }
         var shown = car.CurrentSkeletonCar.skeleton.Slots.Where(slot => slot.Attachment != null).ToList();
         Assert.Equal(5, shown.Count);
-        Assert.All(shown, slot => Assert.True(slot.Color == own));
+        Assert.All(shown, slot => Assert.Equal(own, slot.Color));
         Engine.Run(1);
         Hold("down");
         Engine.Run(6);
@@ -157,7 +157,7 @@ public class PaintingJobs : PaintingTest
         Host.Tap("Picture");
         Host.Tap("Stencil");
         Texture2D painted = picture.GetComponent<SpriteRenderer>().sprite.texture, erased = stencil.GetComponent<SpriteRenderer>().sprite.texture;
-        Assert.True(painted.GetPixel(31, 31) == Color.red && painted.GetPixel(31, 40) == Color.white && art.GetPixel(31, 31) == Color.white);
+        Assert.Equal(new[] { Color.red, Color.white, Color.white }, new[] { painted.GetPixel(31, 31), painted.GetPixel(31, 40), art.GetPixel(31, 31) });
         Assert.True(erased.GetPixel(31, 31).a == 0 && erased.GetPixel(0, 0).a == 1);
     }
 }
