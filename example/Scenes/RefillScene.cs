@@ -93,6 +93,7 @@ public static class RefillScene
         var keypad = Kit.Add<Terminal>(term, "DisplayTask", task, "DisplayMashine", Ui<Text>("Display", term.transform, 0, 2),
             "DisplayImage", Ui<Image>("Screen", term.transform, 0, 2), "startButton", tStart, "startButtonImage", tStart.GetComponent<Image>(),
             "greenStartButton", Kit.Sprite("TerminalGreen"), "redStartButton", Kit.Sprite("TerminalRed"));
+        Kit.Set(terminal, "terminal", keypad);
         for (int i = 0; i < 10; i++)
         {
             int digit = i;

@@ -86,6 +86,7 @@ public static class WorkshopScene
         {
             GameObject axis = Kit.Obj("Axis" + (a + 1), cogLevel.transform, axisX[a]);
             Kit.Art(axis, 60, 60);
+            axis.AddComponent<BoxCollider2D>();
             var gears = new List<TorqueScript>();
             for (int i = 0; i < teeth.Length; i++)
             {

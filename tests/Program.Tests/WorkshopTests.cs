@@ -132,6 +132,7 @@ public class WorkshopJobTests : WorkshopTest
         Assert.True(Get<ParticleSystem>("Spark").isPlaying);
         Engine.Run(3.1f);
         Assert.False(Get<ParticleSystem>("Spark").isPlaying);
+        Engine.Run(1);
         Assert.True(Active("BrokenMotorManager"));
         Assert.True(Get<DetailController>("batteryPart").PlayPazleGame);
     }
