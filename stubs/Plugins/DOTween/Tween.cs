@@ -185,7 +185,7 @@ namespace DG.Tweening
 
         internal override void Apply(float progress)
         {
-            float time = (float)Math.Round(progress * duration, 4);
+            float time = progress >= 1 ? duration : (float)Math.Round(progress * duration, 4);
             foreach (Part part in parts)
             {
                 if (part.done || time < part.at)
