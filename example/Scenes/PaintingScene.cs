@@ -184,9 +184,7 @@ public static class PaintingScene
 
     static Material Brush(int size)
     {
-        var material = new Material(Shader.Find("Mask/Brush"));
-        material.mainTexture = Tex(size, size, (x, y) => true);
-        return material;
+        return new Material(Shader.Find("Mask/Brush")) { mainTexture = Kit.Sprite("Brush", size, size).texture };
     }
 
     static Transform Body(string name, GameObject car)

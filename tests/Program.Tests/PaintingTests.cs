@@ -28,9 +28,7 @@ public abstract class PaintingTest : GameTest
 
     protected static void Hold(string button)
     {
-        Host.Down(Host.Where(button));
-        Engine.Run(1.2f);
-        Host.Up();
+        Hold(button, 1.2f);
     }
 
     // Takes the spray and moves its nozzle along these rows, one way and back.

@@ -6,31 +6,12 @@ using Xunit;
 
 public abstract class RefillTest : GameTest
 {
-    protected static string Text(string name)
-    {
-        return Engine.Find(name).GetComponent<Text>().text;
-    }
-
     // The fuel type the cloud shows once the car has ordered.
     protected static string Order()
     {
         Load("Refill");
         Engine.Run(7);
         return Engine.Find("FuelType").GetComponent<SpriteRenderer>().sprite.name;
-    }
-
-    protected static void Drag(string name, Vector3 to)
-    {
-        Host.Down(Host.Where(name));
-        Host.Move(to);
-        Host.Up();
-    }
-
-    protected static void Hold(string name, float seconds)
-    {
-        Host.Down(Host.Where(name));
-        Engine.Run(seconds);
-        Host.Up();
     }
 
     // The ordered pistol to the tank; the worker brings it and the machine opens. Returns the ordered quantity.

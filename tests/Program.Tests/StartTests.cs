@@ -181,11 +181,6 @@ public class StartHangarTests : GameTest
 
 public class StartHangarShopTests : GameTest
 {
-    static string Text(string name)
-    {
-        return Engine.Find(name).GetComponent<Text>().text;
-    }
-
     [Fact]
     public void TheNewGameHangarsAreOpenWithQuestsAndLoadAfterTheIntroVoice()
     {

@@ -12,9 +12,7 @@ public class TireServicePumpTests : GameTest
 
     static void DragPump(Vector3 to)
     {
-        Host.Down(Host.Where("Pump"));
-        Host.Move(to);
-        Host.Up();
+        Drag("Pump", to);
         Engine.Run(1.5f);
     }
 

@@ -15,19 +15,10 @@ public abstract class TireServiceTest : GameTest
         Engine.Run(5);
     }
 
-    protected static void Drag(string from, Vector3 to)
+    protected static new void Drag(string from, Vector3 to)
     {
-        Host.Down(Host.Where(from));
-        Host.Move(to);
-        Host.Up();
+        GameTest.Drag(from, to);
         Engine.Run(0.5f);
-    }
-
-    protected static void Hold(string button, float seconds)
-    {
-        Host.Down(Host.Where(button));
-        Engine.Run(seconds);
-        Host.Up();
     }
 
     // The jack under the front wheel lifts the car: the wheel view comes after the fade.

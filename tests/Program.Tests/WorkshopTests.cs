@@ -19,13 +19,6 @@ public abstract class WorkshopTest : GameTest
         Engine.Run(1.5f);
     }
 
-    protected static void Drag(string from, Vector3 to)
-    {
-        Host.Down(Host.Where(from));
-        Host.Move(to);
-        Host.Up();
-    }
-
     protected static void Drag(string from, string to)
     {
         Drag(from, Host.Where(to));
