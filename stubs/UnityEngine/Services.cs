@@ -72,7 +72,7 @@ namespace UnityEngine
         public static void Vibrate() { }
     }
 
-    // Kept in memory; with Engine.PlayerPrefsPath set, loaded from that file and written back on every change.
+    // Kept in memory; with Engine.PlayerPrefsPath set, loaded from that file and written back by Save.
     public static class PlayerPrefs
     {
         internal static string path;
@@ -86,18 +86,11 @@ namespace UnityEngine
             foreach (var pair in saved)
             {
                 string v = pair.Value[1];
-                values[pair.Key] = pair.Value[0] == "int" ? int.Parse(v, CultureInfo.InvariantCulture)
-                    : pair.Value[0] == "float" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                values[pair.Key] = pair.Value[0] == "int" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
             }
         }
 
         internal static void Clear() { values.Clear(); }
-
-        static void Set(string key, object value)
-        {
-            values[key] = value;
-            Save();
-        }
 
         static T Get<T>(string key, T defaultValue)
         {
@@ -105,25 +98,11 @@ namespace UnityEngine
             return values.TryGetValue(key, out v) && v is T t ? t : defaultValue;
         }
 
-        public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value); }
+        public static void SetInt(string key, int value) { values[key] = value; }
+        public static void SetString(string key, string value) { values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            values.Clear();
-            Save();
-        }
+        public static void DeleteKey(string key) { values.Remove(key); }
 
         public static void Save()
         {
@@ -131,7 +110,7 @@ namespace UnityEngine
             var saved = new Dictionary<string, string[]>();
             foreach (var pair in values)
             {
-                string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
+                string type = pair.Value is int ? "int" : "string";
                 saved[pair.Key] = new[] { type, Convert.ToString(pair.Value, CultureInfo.InvariantCulture) };
             }
             File.WriteAllText(path, JsonSerializer.Serialize(saved));
