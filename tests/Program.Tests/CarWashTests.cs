@@ -58,7 +58,7 @@ public class CarWashTests : GameTest
     }
 
     [Fact]
-    public void TheSpongeScrubsTheDirtOffAndTheRinseStarts()
+    public void TheSpongeScrubsTheDirtOffTheRinseBringsTheFoamAndWipedOffTheCarLeavesUnderTheSpotlights()
     {
         CarCarWash car = CarParks();
         Assert.Equal(Vector3.zero, car.transform.position);
@@ -69,15 +69,6 @@ public class CarWashTests : GameTest
         Assert.True(car.Dirt.IsImageShown);
         Assert.Contains("Tween kill", output.ToString());
         Engine.Run(1);
-        Assert.True(Watering());
-    }
-
-    [Fact]
-    public void TheRinseBringsTheFoamAndWipedOffTheCarLeavesUnderTheSpotlights()
-    {
-        CarCarWash car = CarParks();
-        RubAll();
-        Engine.Run(2.2f);
         Assert.True(Watering());
         Assert.Equal(0f, car.FoamSprite.color.a);
         Engine.Run(6);

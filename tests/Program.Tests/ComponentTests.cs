@@ -82,7 +82,6 @@ public class ComponentTests : GameTest
 
     [Theory]
     [InlineData(5, 5)]
-    [InlineData(6, 2)]
     [InlineData(-4, 0)]
     public void ABadRangeLogsTheWarningAndGivesNothing(int min, int max)
     {

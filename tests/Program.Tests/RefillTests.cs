@@ -35,33 +35,6 @@ public abstract class RefillTest : GameTest
 public class RefillJobTests : RefillTest
 {
     [Fact]
-    public void TheOrderedPistolAtTheTankSendsTheWorkerWithItAndOpensTheMachine()
-    {
-        string type = Order();
-        Drag("Pistol_" + type, Host.Where("Tank"));
-        Assert.True(Engine.Find("Stars").GetComponent<ParticleSystem>().isPlaying);
-        Engine.Run(9);
-        Assert.Equal("pistol" + char.ToUpper(type[0]) + type.Substring(1) + "1",
-            Engine.Find("Worker").GetComponent<Spine.Unity.SkeletonAnimation>().skeleton.FindSlot("WeaponL1").Attachment);
-        Assert.True(Host.Where("Worker") == Host.Where("CarPoint"));
-        Assert.True(Host.Where("Machine") == Host.Where("MachineShown"));
-        Assert.InRange(int.Parse(Text("Fuel")), 10, 39);
-    }
-
-    [Fact]
-    public void HoldingStartFillsTheTankCountsThePriceAndOpensTheCheckOut()
-    {
-        int fuel = OpenMachine();
-        Hold("Start", 5);
-        Assert.Equal("0.0", Text("Fuel"));
-        Engine.Run(4);
-        Assert.Equal((2 * fuel + 1).ToString(), Text("Money"));
-        Assert.False(Engine.Find("Machine").activeSelf);
-        Assert.True(Engine.Find("CheckOut").activeSelf);
-        Assert.Equal(Text("Money"), Text("Price"));
-    }
-
-    [Fact]
     public void TheTerminalTakesTheCardAndTheTypedPrice()
     {
         GameSettings.TaskIsComplete((int)TaskSequence.Refill_terminal);
@@ -77,9 +50,25 @@ public class RefillJobTests : RefillTest
     }
 
     [Fact]
-    public void PaidAtTheCheckOutTheCarLeavesAndTheTaskIsComplete()
+    public void TheOrderedPistolFillsTheTankAndPaidAtTheCheckOutTheCarLeavesAndTheTaskIsComplete()
     {
-        Fill();
+        string type = Order();
+        Drag("Pistol_" + type, Host.Where("Tank"));
+        Assert.True(Engine.Find("Stars").GetComponent<ParticleSystem>().isPlaying);
+        Engine.Run(9);
+        Assert.Equal("pistol" + char.ToUpper(type[0]) + type.Substring(1) + "1",
+            Engine.Find("Worker").GetComponent<Spine.Unity.SkeletonAnimation>().skeleton.FindSlot("WeaponL1").Attachment);
+        Assert.True(Host.Where("Worker") == Host.Where("CarPoint"));
+        Assert.True(Host.Where("Machine") == Host.Where("MachineShown"));
+        int fuel = int.Parse(Text("Fuel"));
+        Assert.InRange(fuel, 10, 39);
+        Hold("Start", 5);
+        Assert.Equal("0.0", Text("Fuel"));
+        Engine.Run(4);
+        Assert.Equal((2 * fuel + 1).ToString(), Text("Money"));
+        Assert.False(Engine.Find("Machine").activeSelf);
+        Assert.True(Engine.Find("CheckOut").activeSelf);
+        Assert.Equal(Text("Money"), Text("Price"));
         Host.Tap("Pay");
         Assert.Contains("Well done!!!", output.ToString());
         Engine.Run(14);

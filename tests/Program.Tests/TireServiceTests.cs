@@ -82,19 +82,6 @@ public class TireServiceJobTests : TireServiceTest
     }
 
     [Fact]
-    public void MissingBoltsArePutOnFromThePanelAndScrewed()
-    {
-        Begin(2);
-        Lift();
-        Assert.Equal(1, BoltsOnWheel());
-        Assert.True(Host.Where("bolt_3") == new Vector3(1.4f, -0.4f, 0));
-        PutBolts(3);
-        Assert.Equal(4, BoltsOnWheel());
-        Assert.True(Active("Main Camera"));
-        Assert.True(Active("compressor_leftSide_frontWheel"));
-    }
-
-    [Fact]
     public void OverPumpedWheelLetDownToTheBandIsTheLastJobAndTheCarLeavesForTheHangar()
     {
         Begin(1);
@@ -152,11 +139,15 @@ public class TireServiceBranchTests : TireServiceTest
     }
 
     [Fact]
-    public void CompressorReleasedOutsideTheBandChangesNothing()
+    public void MissingBoltsArePutOnAndTheCompressorReleasedOutsideTheBandChangesNothing()
     {
         Begin(2);
         Lift();
+        Assert.Equal(1, BoltsOnWheel());
+        Assert.True(Host.Where("bolt_3") == new Vector3(1.4f, -0.4f, 0));
         PutBolts(3);
+        Assert.Equal(4, BoltsOnWheel());
+        Assert.True(Active("Main Camera"));
         Drag("compressor", Host.Where("compressor_leftSide_frontWheel"));
         Hold("up", 1);
         Engine.Run(2);

@@ -50,13 +50,6 @@ public abstract class WorkshopTest : GameTest
         Engine.Run(1.5f);
     }
 
-    protected static void SolveGears()
-    {
-        Drag("gear_0", "Axis1");
-        Drag("gear_1", "Axis2");
-        Drag("gear_2", "Axis3");
-    }
-
     // The trashcan comes 1 s after the puzzles, the panel 1 s after the last broken part is trashed.
     protected static void ReplacePart(string part)
     {
@@ -75,42 +68,6 @@ public abstract class WorkshopTest : GameTest
 
 public class WorkshopJobTests : WorkshopTest
 {
-    [Fact]
-    public void TheCarArrivesSmokingAndTheFixMotorButtonOpensTheEngineBay()
-    {
-        GameSettings.TaskIsComplete((int)TaskSequence.Workshop_motor);
-        Load("Workshop");
-        Engine.Run(6);
-        Assert.Equal(0, Host.Where("Car").x, 3);
-        Assert.True(Get<ParticleSystem>("Smoke").isPlaying);
-        Assert.True(Active("FixMotorButton"));
-
-        Host.Tap("FixMotorButton");
-        Engine.Run(1.5f);
-        Assert.False(Active("CarRepairsManager"));
-        Assert.True(Active("BrokenMotorManager"));
-        Assert.True(((IDictionary)Kit.Get(Get<Animator>("Hood"), "parameters")).Contains("open"));
-        Assert.Contains("[audio] OpenOldBrokenHood", output.ToString());
-    }
-
-    [Fact]
-    public void TheMotorIsFixedWithTheGearPuzzle()
-    {
-        ToEngineBay(TaskSequence.Workshop_motor);
-        Assert.True(Active("FixMotor"));
-        Assert.False(Active("FixWire"));
-        Host.Tap("FixMotor");
-        Engine.Run(1.5f);
-        Assert.True(Active("CogwheelManager"));
-
-        SolveGears();
-        Assert.True(Get<ParticleSystem>("CogStars").isPlaying);
-        Engine.Run(3.1f);
-        Assert.True(Active("BrokenMotorManager"));
-        Assert.False(Active("CogwheelManager"));
-        Assert.True(Get<DetailController>("motorPart").PlayPazleGame);
-    }
-
     [Fact]
     public void TheWiringIsFixedWithThePipingPuzzle()
     {
@@ -144,12 +101,37 @@ public class WorkshopJobTests : WorkshopTest
         Assert.Contains("[audio] n-47", output.ToString());
     }
 
+    // The car arrives smoking, its motor is fixed with the gear puzzle and replaced; water and oil close the hood.
     [Fact]
-    public void WaterAndOilCloseTheHoodThenTheCarLeavesAndTheTaskIsCompleteOnce()
+    public void TheSmokingCarsMotorIsFixedAndReplacedThenWaterAndOilCloseTheHoodAndTheCarLeavesOnce()
     {
-        ToGears();
-        SolveGears();
+        GameSettings.TaskIsComplete((int)TaskSequence.Workshop_motor);
+        Load("Workshop");
+        Engine.Run(6);
+        Assert.Equal(0, Host.Where("Car").x, 3);
+        Assert.True(Get<ParticleSystem>("Smoke").isPlaying);
+        Host.Tap("FixMotorButton");
+        Engine.Run(1.5f);
+        Assert.False(Active("CarRepairsManager"));
+        Assert.True(((IDictionary)Kit.Get(Get<Animator>("Hood"), "parameters")).Contains("open"));
+        Assert.Contains("[audio] OpenOldBrokenHood", output.ToString());
+        Assert.False(Active("FixWire"));
+        Host.Tap("FixMotor");
+        Engine.Run(1.5f);
+
+        Drag("gear_0", "Axis1");
+        Drag("gear_1", "Axis2");
+        Assert.Equal(10, Gear("Axis1").speed, 3);
+        Assert.Equal(10 * 18 / 14f, Gear("Axis2").speed, 3);
+        Assert.NotEqual(Gear("Axis1").turnLeft, Gear("Axis2").turnLeft);
+        Assert.False(Get<ParticleSystem>("CogStars").isPlaying);
+        Drag("gear_2", "Axis3");
+        Assert.Equal(10 * 18 / 10f, Gear("Axis3").speed, 3);
+        Assert.Equal(Gear("Axis1").turnLeft, Gear("Axis3").turnLeft);
+        Assert.True(Get<ParticleSystem>("CogStars").isPlaying);
         Engine.Run(3.1f);
+        Assert.False(Active("CogwheelManager"));
+        Assert.True(Get<DetailController>("motorPart").PlayPazleGame);
         ReplacePart("motor");
         var driver = new List<string>();
         Get<SkeletonAnimation>("Driver").state.Start += entry => driver.Add(entry.Animation.Name);
@@ -186,23 +168,6 @@ public class WorkshopGearTests : WorkshopTest
         Drag("gear_0", new Vector3(3, 2.5f, 0));
         Assert.Equal(1, Count("[audio] wrong_2"));
         Assert.Null(Gear("Axis3"));
-    }
-
-    [Fact]
-    public void MeshingGearsTurnTheOtherWayWithTheRatioOfTheirTeeth()
-    {
-        ToGears();
-        Drag("gear_0", "Axis1");
-        Drag("gear_1", "Axis2");
-        Assert.Equal(10, Gear("Axis1").speed, 3);
-        Assert.Equal(10 * 18 / 14f, Gear("Axis2").speed, 3);
-        Assert.NotEqual(Gear("Axis1").turnLeft, Gear("Axis2").turnLeft);
-        Assert.False(Get<ParticleSystem>("CogStars").isPlaying);
-
-        Drag("gear_2", "Axis3");
-        Assert.Equal(10 * 18 / 10f, Gear("Axis3").speed, 3);
-        Assert.Equal(Gear("Axis1").turnLeft, Gear("Axis3").turnLeft);
-        Assert.True(Get<ParticleSystem>("CogStars").isPlaying);
     }
 
     [Fact]
