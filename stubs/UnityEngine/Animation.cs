@@ -109,7 +109,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1;
 
         public bool isPlaying
         {

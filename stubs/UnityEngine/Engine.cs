@@ -26,8 +26,7 @@
 // Notes for scene setups: adding a UI component (Text, Image, Button, Slider, ScrollRect) turns the object's
 // Transform into a RectTransform (take `transform` after it); give Animator events (Animation.cs) before the
 // Animator first runs; a BoxCollider2D fits the sprite (Physics.cs); Camera.main is the camera tagged
-// "MainCamera"; cameras with a targetTexture do not count as views for OnBecameInvisible; GameObject.Find(name)
-// finds an active object by name or path. Screen: 1280 x 720.
+// "MainCamera"; cameras with a targetTexture do not count as views for OnBecameInvisible. Screen: 1280 x 720.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -161,17 +161,6 @@ namespace UnityEngine
             Engine.Register(c);
         }
 
-        // An active object with that name (or path "a/b"), searched from the roots.
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.objects.ToArray())
-            {
-                if (go.transform.parentT != null || !go.InHierarchy) continue;
-                Transform t = go.name == name ? go.transform : go.transform.FindDeep(name);
-                if (t != null) return t.gameObject;
-            }
-            return null;
-        }
     }
 
     public class Component : Object
@@ -307,15 +296,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]

@@ -65,7 +65,6 @@ namespace UnityEngine
         public Vector2 offset
         {
             get { return offset0 ?? (Vector2)base.LocalBox().center; }
-            set { offset0 = value; }
         }
 
         internal override Bounds LocalBox() { return new Bounds(offset, size); }

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         // The fixed frame of the host (also the step inside FixedUpdate).
         public static float deltaTime { get { return Engine.FrameTime; } }
-        public static float time { get { return (float)Engine.time; } }
     }
 
     // The pointer and the left button, as the host (Engine.PointerDown/Move/Up) sets them.
@@ -63,7 +62,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log(message); }
     }
 

@@ -105,17 +105,6 @@ namespace UnityEngine
             return t;
         }
 
-        internal Transform FindDeep(string name)
-        {
-            Transform t = FindChild(name);
-            if (t != null && t.go.InHierarchy) return t;
-            foreach (Transform c in children)
-            {
-                if (c.go.InHierarchy && (t = c.FindDeep(name)) != null) return t;
-            }
-            return null;
-        }
-
         // Puts another Transform (a RectTransform) in this one's place, keeping the values and the hierarchy.
         internal void ReplaceWith(Transform t)
         {

@@ -103,15 +103,10 @@ namespace DG.Tweening
     {
         public static void Kill(this Tween t, bool complete = false)
         {
-            if (t == null || !t.active)
+            if (t != null && t.active)
             {
-                return;
+                t.Kill();
             }
-            if (complete)
-            {
-                t.Goto(float.MaxValue);
-            }
-            t.Kill();
         }
 
         public static T Pause<T>(this T t) where T : Tween
@@ -167,7 +162,7 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
         {
-            return Float(t, duration, () => t.localPosition.x, x => t.localPosition = new Vector3(snapping ? (float)Math.Round(x) : x, t.localPosition.y, t.localPosition.z), endValue);
+            return Float(t, duration, () => t.localPosition.x, x => t.localPosition = new Vector3(x, t.localPosition.y, t.localPosition.z), endValue);
         }
 
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration)

@@ -1,6 +1,6 @@
 // Stand-in for the Spine runtime 3.5 (Esoteric Software), namespace Spine: the skeleton's slots, attachments,
-// skin and facing. The art is missing, so slots, attachments and skins are kept as names: a slot named by
-// SetAttachment and not listed by the placeholder data is added then.
+// skin and facing. The art is missing, so slots, attachments and skins are kept as names: a slot is added when
+// SetAttachment first names it.
 using System.Collections.Generic;
 using UnityEngine;
 

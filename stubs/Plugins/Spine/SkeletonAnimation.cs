@@ -1,7 +1,7 @@
 // Stand-in for spine-unity's SkeletonAnimation (Esoteric Software), namespace Spine.Unity: the component that holds
 // a skeleton and its animation state and advances the state with the frames (times state.TimeScale) while it is
 // active and enabled. Set skeletonDataAsset, AnimationName and loop before the component wakes (as the inspector
-// would): Awake (or an earlier Initialize) takes the data's slots and starts that animation on track 0.
+// would): Awake (or an earlier Initialize) starts that animation on track 0.
 using System;
 using UnityEngine;
 
@@ -31,7 +31,7 @@ namespace Spine.Unity
             Initialize(false);
         }
 
-        // Takes the slots of the placeholder data and starts the starting animation (once, unless overwrite).
+        // Starts the starting animation (once, unless overwrite).
         public void Initialize(bool overwrite)
         {
             if (initialized && !overwrite)
@@ -39,13 +39,6 @@ namespace Spine.Unity
                 return;
             }
             initialized = true;
-            if (skeletonDataAsset != null)
-            {
-                foreach (string slotName in skeletonDataAsset.SlotNames)
-                {
-                    skeleton.AddSlot(slotName);
-                }
-            }
             if (!string.IsNullOrEmpty(AnimationName))
             {
                 state.SetAnimation(0, AnimationName, loop);

@@ -1,6 +1,6 @@
 // Stand-in for spine-unity's SkeletonDataAsset (Esoteric Software), namespace Spine.Unity. The skeleton data is
 // art, which is missing: a scene setup fills this placeholder with the animations the scripts play (name,
-// duration, keyframed events at a time) and the slot names. An animation it does not list plays for
+// duration, keyframed events at a time). An animation it does not list plays for
 // DefaultDuration seconds with no events. An asset (UnityEngine.Object): Instantiate shares it, as Unity does.
 using System.Collections.Generic;
 
@@ -11,7 +11,6 @@ namespace Spine.Unity
         public const float DefaultDuration = 1f;
 
         private readonly Dictionary<string, Spine.Animation> animations = new Dictionary<string, Spine.Animation>();
-        private readonly List<string> slotNames = new List<string>();
 
         public SkeletonDataAsset AddAnimation(string animationName, float duration)
         {
@@ -23,17 +22,6 @@ namespace Spine.Unity
         {
             FindAnimation(animationName).events.Add(new Spine.Event(time, new EventData(eventName)));
             return this;
-        }
-
-        public SkeletonDataAsset AddSlots(params string[] names)
-        {
-            slotNames.AddRange(names);
-            return this;
-        }
-
-        internal IEnumerable<string> SlotNames
-        {
-            get { return slotNames; }
         }
 
         internal Spine.Animation FindAnimation(string animationName)
