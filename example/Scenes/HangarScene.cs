@@ -62,12 +62,12 @@ public static class HangarScene
         return button;
     }
 
-    // The back button: its tap reaches the SceneLoaderHandler beside it (OnMouseDown), its click the hangar.
-    internal static Button Back(UnityAction onClick)
+    // The back button: its tap reaches the SceneLoaderHandler beside it (OnMouseDown), its click the scene's manager.
+    internal static Button Back(UnityAction onClick, Scenes scene = Scenes.MainMenu)
     {
         Button back = UiButton("Back", null, -8.3f, -4.4f, onClick);
         back.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
-        Kit.Add<SceneLoaderHandler>(back.gameObject, "scene", Scenes.MainMenu);
+        Kit.Add<SceneLoaderHandler>(back.gameObject, "scene", scene);
         return back;
     }
 

@@ -1,5 +1,6 @@
 // Tuning (Tuning.GameManager): the test panel of the unfinished tuning game, shown in touch mode at the start, and
-// its four managers, which the code leaves empty.
+// its four managers, which the code leaves empty; the back button loads the Hangar.
+using OBTAVEL_Prototype;
 using UnityEngine;
 
 public static class TuningScene
@@ -23,5 +24,6 @@ public static class TuningScene
             "paintingManager", Kit.Obj("PaintingManager").AddComponent<Tuning.PaintingManager>(),
             "detailsManager", Kit.Obj("DetailsManager").AddComponent<Tuning.DetailsManager>(),
             "aerographyManager", Kit.Obj("AerographyManager").AddComponent<Tuning.AerographyManager>());
+        HangarScene.Back(() => { }, Scenes.Hangar);
     }
 }

@@ -5,7 +5,7 @@ using Xunit;
 public class TuningTests : GameTest
 {
     [Fact]
-    public void AReleasedPanelItemGoesBackAndPrintsItsName()
+    public void AReleasedPanelItemGoesBackAndPrintsItsNameAndTheBackButtonLoadsTheHangar()
     {
         Load("Tuning");
         Assert.True(Engine.Find("GamePanel").activeSelf);
@@ -17,5 +17,7 @@ public class TuningTests : GameTest
         Engine.Run(1);
         Assert.True(Host.Where("Wheels") == home);
         Assert.Equal(new[] { "[scene] Tuning", "Wheels" }, output.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
+        Host.Tap("Back");
+        Assert.EndsWith("[scene] Hangar" + Environment.NewLine, output.ToString());
     }
 }
