@@ -160,7 +160,6 @@ namespace UnityEngine
             components.Add(c);
             Engine.Register(c);
         }
-
     }
 
     public class Component : Object
