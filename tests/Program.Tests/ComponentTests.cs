@@ -27,6 +27,7 @@ public class ComponentTests : GameTest
     {
         Kit.MainCamera();
         GameObject go = Inactive("Screwdriver", 3, -2);
+        go.transform.SetParent(Kit.Obj("Toolbox", null, 1, 1).transform);
         Kit.Art(go);
         SpriteTouchHandler handler = Kit.Add<SpriteTouchHandler>(go, "speed", 10f, "positionZ", 0f);
         GameObject body = Kit.Obj("Body", go.transform);
@@ -78,6 +79,9 @@ public class ComponentTests : GameTest
         Assert.All(got, n => Assert.InRange(n, 0, 5));
         Assert.Equal(-1, numbers[4]);
         Assert.Equal(-1, numbers[-1]);
+        var all = System.Threading.Tasks.Task.Run(() => new RandomNumbers_2(1, 4, 5));
+        Assert.True(all.Wait(1000));
+        Assert.Equal(new[] { 1, 2, 3 }, Enumerable.Range(0, all.Result.Count).Select(i => all.Result[i]).OrderBy(n => n));
     }
 
     [Theory]

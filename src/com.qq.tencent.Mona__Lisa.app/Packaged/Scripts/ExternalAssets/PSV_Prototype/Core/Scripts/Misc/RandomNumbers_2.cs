@@ -24,7 +24,7 @@ public class RandomNumbers_2 {
 		}
 
 		this.maxValue = maxValue;
-		this.count = count;
+		this.count = Math.Min(count, maxValue - this.minValue);
 
 		generateNumbers();
 

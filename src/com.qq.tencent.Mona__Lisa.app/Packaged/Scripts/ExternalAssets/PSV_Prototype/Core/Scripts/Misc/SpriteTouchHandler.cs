@@ -168,7 +168,7 @@ public class SpriteTouchHandler : MonoBehaviour
             returnPosition = initialPosition;
         }
         tween = null;
-        tween = transform.DOLocalMove(returnPosition, speed).SetSpeedBased().OnComplete(()=> {
+        tween = transform.DOMove(returnPosition, speed).SetSpeedBased().OnComplete(()=> {
             if (Returned != null)
             {
                 Returned(this);
