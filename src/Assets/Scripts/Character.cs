@@ -31,7 +31,7 @@ public class Character : MonoBehaviour {
 		
 	}
 
-	void OnDisable() {
+	void OnDestroy() {
 		character.state.End -= OnEndAnim;
 	}
 	

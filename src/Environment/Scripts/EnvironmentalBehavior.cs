@@ -4,7 +4,7 @@ using DG.Tweening;
 public class EnvironmentalBehavior : MonoBehaviour {
 	[SerializeField]
 	private CarMoveAway car;
-	void Start () {
+	void OnEnable () {
 		Character.stopMove += stopMoveCharacter;
 		Character.stopAnimHandWaveShort += OnEndAnimHandWaveShort;
 		CarMoveAway.carMoveAway += GetNewCar;

@@ -57,11 +57,9 @@ public class HangarManager : MonoBehaviour {
     {
         firstStart = false;
         GameSettings.FirstGameOver(firstGame.firstOpenHangarScene);
-        if(!audioHangar) {
-            foreach (var hangar in hangars)
-            {
-                hangar.OnClick -= hangarButtonPress;
-            }
+        foreach (var hangar in hangars)
+        {
+            hangar.OnClick -= hangarButtonPress;
         }
     }
 	

@@ -54,7 +54,7 @@ namespace CarWash
         public override void TurnOff()
         {
             timer.Kill(false);
-            blink.Pause();
+            blink.Kill();
             finger.Off();
 
             if (sponge.localScale != Vector3.one)
