@@ -155,6 +155,7 @@ public static class WorkshopScene
         PanelController bodyPanel = Panel("BodyPanel", repair);
         GameObject bodyButton = Kit.Obj("Car1HoodButton", bodyPanel.transform);
         Kit.Art(bodyButton, 130, 130);
+        bodyButton.AddComponent<BoxCollider2D>();
         GameObject bodyPart = Kit.Obj("NewBodyDetail", repair, 0, -8);
         bodyPart.AddComponent<SpriteRenderer>();
         GameObject money = Kit.Obj("Money", repair, -7, 4);

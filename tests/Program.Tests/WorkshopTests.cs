@@ -187,6 +187,15 @@ public class WorkshopGearTests : WorkshopTest
         Assert.Same(dropped, Gear("Axis1"));
         Assert.Equal(10 * 18 / 14f, Gear("Axis2").speed, 3);
     }
+
+    // The main axis turns a smaller gear faster, by 18 over its teeth.
+    [Fact]
+    public void TheMainAxisTurnsASmallerGearFaster()
+    {
+        ToGears();
+        Drag("gear_1", "Axis1");
+        Assert.Equal(10 * 18 / 14f, Gear("Axis1").speed, 3);
+    }
 }
 
 public class WorkshopWiringTests : WorkshopTest

@@ -291,7 +291,7 @@ namespace Workshop
 
             if (currentAxisController.mainAxis)
             {
-                var dist = 18 / activeCogwheel.CogQuantity * Speed;
+                var dist = 18f / activeCogwheel.CogQuantity * Speed;
                 activeCogwheel.SetSpeed(dist);
 
             }
@@ -412,9 +412,9 @@ namespace Workshop
                         }
                     }
 
-                    if (i < cogwheels.Count)
+                    if (i + 1 < cogwheels.Count)
                     {
-                        bigCogwheel = cogwheels[i];
+                        bigCogwheel = cogwheels[i + 1];
                     }
 
                 }

@@ -54,7 +54,7 @@ public class TorqueScript : MonoBehaviour
             return;
         }
 
-        var dist = 360 / CogQuantity;
+        var dist = 360f / CogQuantity;
 
         //point 2
         if (point_2 == null)
@@ -129,7 +129,7 @@ public class TorqueScript : MonoBehaviour
         }
         Vector3 vec = point.transform.localPosition;
 
-        var dist = 360 / CogQuantity;
+        var dist = 360f / CogQuantity;
 
         points_1 = new List<GameObject>();
 

@@ -48,7 +48,7 @@ public class PipingController : SpriteTouchHandler
     private void Rotation()
     {
         Vector3 vec = transform.localRotation.eulerAngles;
-        vec = new Vector3(vec.x, vec.y, (int)vec.z + 90);
+        vec = new Vector3(vec.x, vec.y, Mathf.RoundToInt(vec.z) + 90);
         if (tween == null || tween.IsPlaying() == false)
         {
             for (int i = 0, count = pipingInfo.rightPositionList.Count; i < count; i++)
@@ -82,7 +82,7 @@ public class PipingController : SpriteTouchHandler
 
             Vector3 vec2 = new Vector3(vec.x, vec.y, vec.z);
 
-            vec = new Vector3(vec.x, vec.y, (int)vec.z + 90);
+            vec = new Vector3(vec.x, vec.y, Mathf.RoundToInt(vec.z) + 90);
             AudioController.PlaySound("detali no");
             tween = null;
             tween = transform.DORotate(vec, .1f).OnComplete(() =>

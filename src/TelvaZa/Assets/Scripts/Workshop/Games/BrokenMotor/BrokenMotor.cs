@@ -490,6 +490,7 @@ namespace Workshop
             if (helpSpriteRen != null)
             {
                 helpSpriteRen.sprite = null;
+                helpSpriteRen.transform.DOKill();
             }
         }
 

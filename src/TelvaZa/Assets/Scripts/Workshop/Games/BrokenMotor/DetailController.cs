@@ -73,7 +73,7 @@ public class DetailController : SpriteTouchHandler
         {
             if (tweener != null && tweener.IsPlaying())
             {
-                tweener.Pause();
+                tweener.Kill();
                 tweener = null;
             }
             ren.sortingOrder = 2;

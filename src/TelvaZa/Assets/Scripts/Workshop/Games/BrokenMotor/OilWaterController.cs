@@ -29,7 +29,7 @@ public class OilWaterController : SpriteTouchHandler
         {
             if (tweener != null && tweener.IsPlaying())
             {
-                tweener.Pause();
+                tweener.Kill();
                 tweener = null;
             }
             focus = true;
