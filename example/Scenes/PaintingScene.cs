@@ -223,9 +223,10 @@ public static class PaintingScene
         {
             for (int y = 0; y < height; y++)
             {
-                if (opaque(x, y)) texture.SetPixel(x, y, Color.white);
+                texture.SetPixel(x, y, opaque(x, y) ? Color.white : Color.clear);
             }
         }
+        texture.Apply();
         return texture;
     }
 

@@ -146,22 +146,61 @@ public class PaintingJobs : PaintingTest
     {
         Kit.MainCamera();
         GameObject picture = Kit.Obj("Picture", null, -2, 0);
+        picture.transform.localScale = new Vector3(2, 2, 1);
         Texture2D art = Kit.Art(picture, 64, 64).sprite.texture;
         Kit.Add<global::PaintingTexture>(picture, "radius", 5, "paintColor", Color.red);
-        GameObject stencil = Kit.Obj("Stencil", Kit.Obj("Board").transform, 2, 0);
+        GameObject stencil = Kit.Obj("Stencil", Kit.Obj("Board").transform, 2, 0), loose = Kit.Obj("Loose stencil", null, 2, -2);
         Kit.Art(stencil, 64, 64);
+        Kit.Art(loose, 64, 64);
         stencil.AddComponent<Painting.PaintingTexture>().Init(Color.green);
+        loose.AddComponent<Painting.PaintingTexture>().Init(Color.green);
         Engine.Step();
-        Host.Tap("Picture");
+        Host.Down(Host.Where("Picture") + new Vector3(0.32f, 0, 0));
+        Host.Up();
         Host.Tap("Stencil");
+        Host.Tap("Loose stencil");
         Texture2D painted = picture.GetComponent<SpriteRenderer>().sprite.texture, erased = stencil.GetComponent<SpriteRenderer>().sprite.texture;
-        Assert.Equal(new[] { Color.red, Color.white, Color.white }, new[] { painted.GetPixel(31, 31), painted.GetPixel(31, 40), art.GetPixel(31, 31) });
+        Assert.Equal(new[] { Color.red, Color.white, Color.white }, new[] { painted.GetPixel(47, 31), painted.GetPixel(39, 31), art.GetPixel(47, 31) });
         Assert.True(erased.GetPixel(31, 31).a == 0 && erased.GetPixel(0, 0).a == 1);
+        Assert.Equal(0, loose.GetComponent<SpriteRenderer>().sprite.texture.GetPixel(31, 31).a);
+    }
+
+    [Fact]
+    public void TheGrinderKeepsToASlantedCutLine()
+    {
+        Kit.MainCamera();
+        var slant = new Texture2D(64, 64);
+        for (int i = 0; i < 64; i++) slant.SetPixel(i, i, Color.white);
+        Sprite cut = Sprite.Create(slant, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f), 10);
+        GameObject grinder = Kit.Obj("Grinder", null, 3, -3), border = Kit.Obj("Border"), line = Kit.Obj("Line", Kit.Obj("Car").transform);
+        Kit.Obj("Spark", grinder.transform);
+        border.AddComponent<SpriteRenderer>().sprite = line.AddComponent<SpriteRenderer>().sprite = cut;
+        line.AddComponent<BoxCollider2D>();
+        Kit.Add<Test.Test>(line, "m_Grinder", grinder, "m_Border", border, "m_Example", border, "m_Broken", Kit.Obj("Broken"), "value", 4,
+            "GrinderAnimation", Kit.Skeleton(Kit.Obj("GrinderSkeleton", grinder.transform), "Idle", true, "Idle", 1, "Idle2", 0.3f));
+        Engine.Step();
+        Host.Down(Vector3.zero);
+        Host.Up();
+        Engine.Run(0.5f);
+        Assert.True(Host.Where("Grinder") == Vector3.zero);
     }
 }
 
 public class PaintingRules : PaintingTest
 {
+    [Fact]
+    public void AColourPickedWhileTheCloudOpensClearsTheOrder()
+    {
+        GameSettings.TaskIsComplete((int)TaskSequence.Painting_1);
+        Random.InitState(MiniCar);
+        Load("Painting");
+        while (!output.ToString().Contains("MakeOrder")) Engine.Step();
+        car = Engine.Find("Car").GetComponent<CarPainting>();
+        Host.Click(Ordered);
+        Engine.Run(1);
+        Assert.Null(Engine.Find("OrderImage").GetComponent<SpriteRenderer>().sprite);
+    }
+
     [Fact]
     public void AnotherColourThanTheCloudsIsAMistake()
     {

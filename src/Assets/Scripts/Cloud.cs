@@ -12,6 +12,7 @@ namespace Painting
 
         private void OnEnable()
         {
+            cloud.Initialize(false);
             if (cloud.state != null)
             {
                 cloud.state.End += onEndAnim;
@@ -33,6 +34,7 @@ namespace Painting
         public void HideCloud()
         {
             spriteRendererOrderImage.sprite = null;
+            carColor = null;
             cloud.gameObject.SetActive(true);
             if (cloud.state != null)
             {

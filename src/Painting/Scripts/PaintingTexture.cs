@@ -43,6 +43,11 @@ namespace Painting
                 width = m_Collider2D.size.x * transform.localScale.x * transform.parent.localScale.x;
                 height = m_Collider2D.size.y * transform.localScale.y * transform.parent.localScale.y;
             }
+            else
+            {
+                width = m_Collider2D.size.x * transform.localScale.x;
+                height = m_Collider2D.size.y * transform.localScale.y;
+            }
 
             left = m_Collider2D.bounds.center.x - width / 2;
             right = m_Collider2D.bounds.center.x + width / 2;

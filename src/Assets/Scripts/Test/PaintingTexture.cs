@@ -71,8 +71,8 @@ public class PaintingTexture : MonoBehaviour
 	
 	private void SpriteSize()
 	{
-		width = m_collider2D.bounds.size.x * transform.localScale.x;
-		height = m_collider2D.bounds.size.y * transform.localScale.y;
+		width = m_collider2D.bounds.size.x;
+		height = m_collider2D.bounds.size.y;
 		
 		left = m_collider2D.bounds.center.x - width/2;
 		right = m_collider2D.bounds.center.x + width/2;

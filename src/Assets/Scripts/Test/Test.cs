@@ -69,6 +69,11 @@ namespace Test
 				width = m_collider2D.size.x * transform.localScale.x * transform.parent.localScale.x;
 				height = m_collider2D.size.y * transform.localScale.y * transform.parent.localScale.y;
 			}
+			else
+			{
+				width = m_collider2D.size.x * transform.localScale.x;
+				height = m_collider2D.size.y * transform.localScale.y;
+			}
 			
 			left = m_collider2D.bounds.center.x - width/2;
 			right = m_collider2D.bounds.center.x + width/2;
@@ -359,7 +364,7 @@ namespace Test
 				k1 = d2/d1;
 				d2 = d3/d1;
 				result.x = (mouseClickPositon.y + mouseClickPositon.x/k1 - d2) / (k1 + 1/k1);
-				result.y = k1 * p1.x + d2;
+				result.y = k1 * result.x + d2;
 			}
 			
 			if(result.x < Mathf.Min(p1.x, p2.x))
