@@ -76,6 +76,7 @@ public class DetailsControllerInPanel : MonoBehaviour
             Debug.Log("2 true");
             AudioController.PlayStream("detali", false, false);
             gameObject.GetComponent<Image>().enabled = false;
+            gameObject.transform.DOKill();
             gameObject.transform.position = startPosition;
             gameObject.transform.SetParent(m_PanelTransform);
             gameObject.transform.localScale = Vector3.one;

@@ -173,11 +173,11 @@ namespace Painting
             }
             if (finishX > texture.width)
             {
-                finishX = texture.width - 1;
+                finishX = texture.width;
             }
             if (finishY > texture.height)
             {
-                finishY = texture.height - 1;
+                finishY = texture.height;
             }
 
 
@@ -218,11 +218,11 @@ namespace Painting
             }
             if (finishX > texture.width)
             {
-                finishX = texture.width - 1;
+                finishX = texture.width;
             }
             if (finishY > texture.height)
             {
-                finishY = texture.height - 1;
+                finishY = texture.height;
             }
 
             for (int i = startX; i < finishX; i++)

@@ -115,6 +115,7 @@ namespace Painting
             car.CarLeft -= CarMoveAway;
             c.CarCreateObjToPaint -= SetMaskInSpray;
             panel.ButtonPressEvent -= ColorChoose;
+            sprayController.Spraying -= FirstSpraying;
             AnimationManager.Instance.DriverWalksAway -= PlatformMovement;
             AnimationManager.Instance.DriverBackEvent -= DriverBack;
             platformManager.PlatformLowestPosition -= PlatformLowestPosition;

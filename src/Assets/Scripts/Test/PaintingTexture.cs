@@ -98,8 +98,8 @@ public class PaintingTexture : MonoBehaviour
 		finishY = y + radius;
 		if(startX < 0) startX = 0;
 		if(startY <0) startY = 0;
-		if(finishX > texture.width) finishX = texture.width - 1;
-		if(finishY > texture.height) finishY = texture.height - 1;
+		if(finishX > texture.width) finishX = texture.width;
+		if(finishY > texture.height) finishY = texture.height;
 		
 		Color _color;
 		for(int i = startX; i < finishX; i++)

@@ -258,8 +258,8 @@ namespace Test
 			finishY = y + value;
 			if(startX < 0) startX = 0;
 			if(startY <0) startY = 0;
-			if(finishX > texture.width) finishX = texture.width - 1;
-			if(finishY > texture.height) finishY = texture.height - 1;
+			if(finishX > texture.width) finishX = texture.width;
+			if(finishY > texture.height) finishY = texture.height;
 			
 			Color _color;
 			for(int i = startX; i < finishX; i++)
@@ -573,8 +573,8 @@ namespace Test
 			finishY = y + value;
 			if(startX < 0) startX = 0;
 			if(startY <0) startY = 0;
-			if(finishX > texture.width) finishX = texture.width - 1;
-			if(finishY > texture.height) finishY = texture.height - 1;
+			if(finishX > texture.width) finishX = texture.width;
+			if(finishY > texture.height) finishY = texture.height;
 			
 			
 			for(int i = startX; i < finishX; i++)

@@ -225,7 +225,8 @@ public class MaskCamera : MonoBehaviour
     {
         Debug.Log("Hide");
         isScale = false;
-        m_SpriteContur.DOKill();
+        m_SpriteContur.transform.DOKill();
+        m_SpriteContur.transform.localScale = Vector3.one * m_Scale;
         m_SpriteContur.gameObject.SetActive(false);
     }
 
