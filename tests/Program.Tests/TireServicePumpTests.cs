@@ -41,6 +41,7 @@ public class TireServicePumpTests : GameTest
             DragPump(Host.Where("BackWheelMarker"));
             Assert.Equal(new Vector3(-3, -1.5f, 0), Host.Where("Pump"));
             Assert.Equal(new Vector3(6, 3, 0), Host.Where("Manometer"));
+            Assert.False(Engine.Find("FrontWheelMarker").activeSelf);
             Taps(4);
             Assert.Equal(50 * car, GameSettings.GetGameMoney());
             Engine.Run(6);
@@ -60,6 +61,17 @@ public class TireServicePumpTests : GameTest
         Assert.Equal(90f, Arrow(), 1);
         DragPump(Host.Where("BackWheelMarker"));
         Assert.Equal(new Vector3(6, 3, 0), Host.Where("Manometer"));
+    }
+
+    [Fact]
+    public void PumpDroppedAtTheFrontMarkerIsSetThereAndTheMarkersHide()
+    {
+        CarOrders();
+        DragPump(Host.Where("FrontWheelMarker"));
+        Assert.Equal(new Vector3(3, -1.5f, 0), Host.Where("Pump"));
+        Assert.Equal(new Vector3(6, 3, 0), Host.Where("Manometer"));
+        Assert.False(Engine.Find("FrontWheelMarker").activeSelf);
+        Assert.False(Engine.Find("BackWheelMarker").activeSelf);
     }
 
     [Fact]

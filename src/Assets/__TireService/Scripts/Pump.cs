@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DG.Tweening;
 using Spine;
 using UnityEngine;
@@ -48,7 +49,7 @@ public class Pump : SpriteTouchHandler
         }
     }
 
-    private Transform pumpPositionToPumping;
+    private List<Transform> pumpPositionToPumping = new List<Transform>();
 
     private Sequence seq;
     private void Start()
@@ -75,8 +76,8 @@ public class Pump : SpriteTouchHandler
 
     public void SetPumpPositionToPumping(Transform position)
     {
-        pumpPositionToPumping = position;
-        pumpPositionToPumping.gameObject.SetActive(true);
+        pumpPositionToPumping.Add(position);
+        position.gameObject.SetActive(true);
     }
 
     protected override void TouchUp(Gesture gesture)
@@ -84,11 +85,11 @@ public class Pump : SpriteTouchHandler
         if (state == pumpState.drag && gesture.pickedObject == gameObject && on)
         {
             StopCoroutine(TransformPosition);
-            float distance = Vector2.Distance(transform.position, pumpPositionToPumping.position);
-            if (distance < 2)
+            Transform target = pumpPositionToPumping.Find(p => Vector2.Distance(transform.position, p.position) < 2);
+            if (target != null)
             {
-                float distanceFront = Vector2.Distance(pumpPositionToPumping.position, front);
-                float distanceback = Vector2.Distance(pumpPositionToPumping.position, back);
+                float distanceFront = Vector2.Distance(target.position, front);
+                float distanceback = Vector2.Distance(target.position, back);
                 if (distanceFront < distanceback)
                 {
                     transform.DOMove(front, 0.5f)
@@ -153,7 +154,9 @@ public class Pump : SpriteTouchHandler
 
     private void makeReadyPumping()
     {
-        pumpPositionToPumping.gameObject.SetActive(false);
+        foreach (Transform position in pumpPositionToPumping)
+            position.gameObject.SetActive(false);
+        pumpPositionToPumping.Clear();
         if (PumpOnPosition != null)
             PumpOnPosition();
         AudioController.PlaySound("settingPupm");
