@@ -1,5 +1,6 @@
 // Refill (gas station): the jobs as the player plays them, then the branches they rest on.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -53,12 +54,16 @@ public class RefillJobTests : RefillTest
     public void TheOrderedPistolFillsTheTankAndPaidAtTheCheckOutTheCarLeavesAndTheTaskIsComplete()
     {
         string type = Order();
+        // footsteps longer than a walk: they stop when the worker arrives
+        Kit.Add<OBTAVEL_Prototype.LanguageAudio>(new GameObject("Clips"), "clips", new[] { AudioClip.Create("shagi 2", 441000, 1, 44100, false) });
         Drag("Pistol_" + type, Host.Where("Tank"));
         Assert.True(Engine.Find("Stars").GetComponent<ParticleSystem>().isPlaying);
         Engine.Run(9);
         Assert.Equal("pistol" + char.ToUpper(type[0]) + type.Substring(1) + "1",
             Engine.Find("Worker").GetComponent<Spine.Unity.SkeletonAnimation>().skeleton.FindSlot("WeaponL1").Attachment);
         Assert.True(Host.Where("Worker") == Host.Where("CarPoint"));
+        var streams = (Dictionary<string, AudioSource>)Kit.Get(Engine.Find("AudioController").GetComponent<AudioController>(), "streams");
+        Assert.False(streams["shagi 2"].isPlaying);
         Assert.True(Host.Where("Machine") == Host.Where("MachineShown"));
         int fuel = int.Parse(Text("Fuel"));
         Assert.InRange(fuel, 10, 39);

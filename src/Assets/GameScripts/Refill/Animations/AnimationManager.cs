@@ -295,12 +295,11 @@ namespace Refill
                 AudioController.PlayStream("shagi 2", false, true); // звуки Шаги 
             }).SetEase(Ease.Linear).OnComplete(() =>
             {
+                AudioController.StopStream("shagi 2"); //Звуки шаги
                 Worker.state.SetAnimation(0, "AssistantForCarUp", false);
 
                 Worker.state.TimeScale = 1.3f;
             });
-
-            AudioController.StopStream("shagi 2"); //Звуки шаги
         }
 
         /// <summary>
