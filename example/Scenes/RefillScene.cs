@@ -21,7 +21,7 @@ public static class RefillScene
         SkeletonOf(driverObj, "HandWaveShort", 1f);
         var car = Kit.Add<Refill.Car>(carObj, "fa", SkeletonOf(carObj, "Stopping", 0.5f), "driver", driverObj.AddComponent<Driver>(),
             "parking", Kit.Obj("CarParking", null, -2, -2).transform, "start", Kit.Obj("CarStart", null, -14, -2).transform,
-            "finish", Kit.Obj("CarFinish", null, 16, -2).transform, "speed", 3f, "fuelCountMin", 10, "fuelCountMax", 40,
+            "finish", Kit.Obj("CarFinish", null, 16, -2).transform, "speed", 3f, "fuelCountMin", 10, "fuelCountMax", 39,
             "Tank", tank.transform);
 
         GameObject cloudObj = Kit.Obj("Cloud", null, -3, 2.5f);
@@ -43,7 +43,7 @@ public static class RefillScene
         sign.SetActive(false);
 
         GameObject workerObj = Kit.Obj("Worker", null, 6, -1);
-        workerObj.AddComponent<Renderer>();
+        workerObj.AddComponent<SpriteRenderer>();
         workerObj.AddComponent<UnityToolbag.SortingLayerExposed>();
         var anim = Kit.Add<AnimationManager>(Kit.Obj("AnimationManager"), "worker", workerObj.transform, "workerSpeed", 2f,
             "StartPoint", Kit.Obj("StartPoint", null, 6, -1).transform, "CarPoint", Kit.Obj("CarPoint", null, 0.5f, -1.5f).transform,

@@ -85,7 +85,7 @@ namespace Refill
             type = OBTAVEL_Prototype.Utils.GetRandomEnum<FuelType>();
 
             //Количество топлива в баке
-            int fuelCount = UnityEngine.Random.Range(fuelCountMin, fuelCountMax);
+            int fuelCount = UnityEngine.Random.Range(fuelCountMin, fuelCountMax + 1);
 
             if (OrderEvent != null)
             {

@@ -18,6 +18,7 @@ public class TerminalManager : MonoBehaviour
     private FingerSwipe finger;
 
     private int count;
+    private Tween help;
 
     public Action FinishedEvent;
 
@@ -28,7 +29,7 @@ public class TerminalManager : MonoBehaviour
         card.ObjTouchStart += CardPress;
         terminal.InputEnd += Finished;
 
-        DOVirtual.DelayedCall(2, () =>
+        help = DOVirtual.DelayedCall(2, () =>
         {
             helpImage.DOScale(1f, 0.4f).SetLoops(-1, LoopType.Yoyo);
             if (card.gameObject.activeSelf)
@@ -44,6 +45,8 @@ public class TerminalManager : MonoBehaviour
         card.ObjTouchUp -= CheckCardPosition;
         card.ObjTouchStart -= CardPress;
         terminal.InputEnd -= Finished;
+        help.Kill();
+        helpImage.DOKill();
     }
 
     private void CheckCardPosition(SpriteTouchHandler card)
