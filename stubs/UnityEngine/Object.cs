@@ -258,7 +258,13 @@ namespace UnityEngine
         // Calls the method by name (any access) after that many seconds.
         public void Invoke(string methodName, float time)
         {
-            Engine.Schedule(this, null, time, () => Engine.Send(this, methodName));
+            Engine.Schedule(this, methodName, time, () => Engine.Send(this, methodName));
+        }
+
+        // Drops the pending Invoke calls of that method.
+        public void CancelInvoke(string methodName)
+        {
+            Engine.Cancel(this, methodName);
         }
 
         public static void print(object message) { Debug.Log(message); }

@@ -13,7 +13,7 @@ public class DetailsControllerInPanel : MonoBehaviour
     private bool isDown;
     public float scale = 1.5f;
 
-    void Start()
+    void OnEnable()
     {
         isDown = false;
         Invoke("Init", 1);
@@ -26,6 +26,7 @@ public class DetailsControllerInPanel : MonoBehaviour
 
     private void OnDisable()
     {
+        CancelInvoke("Init");
         Painting.GameManager.Instance.ViewTopPanelEvent -= ViewGameObject;
     }
 
